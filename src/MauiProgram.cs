@@ -1,0 +1,81 @@
+using CommunityToolkit.Maui;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using minotec.Services;
+using minotec.ViewModels;
+using minotec.Views;
+#if ANDROID
+using Android.OS;
+#endif
+
+namespace minotec;
+
+public static class MauiProgram
+{
+    public static MauiApp CreateMauiApp()
+    {
+        var builder = MauiApp.CreateBuilder();
+        builder
+            .UseMauiApp<App>()
+            .UseMauiCommunityToolkit()
+            .ConfigureFonts(fonts =>
+            {
+                fonts.AddFont("OpenSans-Regular.ttf", "OpenSansRegular");
+                fonts.AddFont("OpenSans-Semibold.ttf", "OpenSansSemibold");
+                fonts.AddFont("MaterialIcons-Regular.ttf", "MaterialIcons");
+            });
+
+        // Load appsettings
+        var assembly = typeof(App).Assembly;
+        var stream = assembly.GetManifestResourceStream("minotec.appsettings.json");
+        var config = new ConfigurationBuilder()
+            .AddJsonStream(stream)
+            .Build();
+
+        // Register configuration
+        builder.Configuration.AddConfiguration(config);
+
+        // Register IHttpClientFactory
+        builder.Services.AddSingleton<IHttpClientFactory, HttpClientFactory>();
+
+        // Update the ApiService registration
+        builder.Services.AddSingleton<IApiService, ApiService>();
+
+        builder.Services.AddSingleton<AppShellViewModel>();
+        builder.Services.AddSingleton<AppShell>();
+        builder.Services.AddSingleton<NfcVerificationViewModel>();
+        builder.Services.AddTransient<MainPage>();
+        builder.Services.AddTransient<EmployeeProfilePage>(serviceProvider =>
+            new EmployeeProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
+
+        builder.Services.AddSingleton<INFCService, NFCService>();
+        builder.Services.AddSingleton<ISignalRService, SignalRService>();
+
+        builder.Services.AddTransient<ProfilePage>(serviceProvider =>
+            new ProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
+
+        builder.Services.AddTransient<EditProfilePage>(serviceProvider =>
+            new EditProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
+
+        builder.Services.AddSingleton<ISidebarService, SidebarService>();
+        builder.Services.AddSingleton<IFormsService, FormsService>();
+        builder.Services.AddSingleton<IPdfService, PdfService>();
+        builder.Services.AddSingleton<IPhotoService, PhotoService>();
+        builder.Services.AddSingleton<IFaceCheckService, FaceCheckService>();
+        builder.Services.AddTransient<SavedAgenciesPage>(serviceProvider =>
+            new SavedAgenciesPage(
+                serviceProvider.GetRequiredService<IAgencyRequestService>(),
+                serviceProvider.GetRequiredService<IRealTimeService>()
+            ));
+        builder.Services.AddSingleton<IAgencyRequestService, AgencyRequestService>();
+        builder.Services.AddSingleton<IRealTimeService, RealTimeService>();
+        builder.Services.AddSingleton<IImageCacheService, ImageCacheService>();
+
+#if DEBUG
+        builder.Logging.AddDebug();
+#endif
+
+        return builder.Build();
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using Microsoft.Maui.Controls;
+using minotec.Services.HttpClient;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using minotec.Utilities;
+
+namespace minotec.Services
+{
+    /// <summary>
+    /// Static access point for app services, for classes such as pages that are not built by
+    /// dependency injection.
+    /// </summary>
+    public class ServiceLocator
+    {
+        /// <summary>
+        /// Nothing in this class reads Provider; every lookup goes through
+        /// IPlatformApplication.Current.Services.
+        /// </summary>
+        public static IServiceProvider Provider { get; set; } = null!;
+        
+        /// <summary>
+        /// Each property resolves anew on every read, so lifetime follows the container
+        /// registration rather than this class.
+        /// </summary>
+        public static IDbService DbService => GetService<IDbService>();
+        public static IToastService ToastService => GetService<IToastService>();
+        public static ICustomDialogService CustomDialogService => GetService<ICustomDialogService>();
+        public static DialogService DialogService => GetService<DialogService>();
+        public static IAuthenticationService AuthService => GetService<IAuthenticationService>();
+        public static ITechnicalProblemService TechnicalProblemService =>
+            GetService<ITechnicalProblemService>();
+        public static ITechnicalProblemManager TechnicalProblemManager =>
+            GetService<ITechnicalProblemManager>();
+        public static ITechnicalProblemPopupService TechnicalProblemPopupService =>
+            GetService<ITechnicalProblemPopupService>();
+        public static IHttpClientService HttpClientService => GetService<IHttpClientService>();
+        public static DataContext ApplicationDbContext => GetService<DataContext>();
+        public static IEmailService EmailService => GetService<IEmailService>();
+        public static INavigationService NavigationService => GetService<INavigationService>();
+        public static ISocketService SocketService => GetService<ISocketService>();
+        
+        /// <summary>
+        /// Throws instead of returning null when a type is unregistered, so callers need no null
+        /// check.
+        /// </summary>
+        public static T GetService<T>() where T : class => IPlatformApplication.Current.Services.GetService<T>() ?? throw new InvalidOperationException($"Service {typeof(T).Name} not found");
+    }
+}
