@@ -9,16 +9,15 @@ public class ApiService : IApiService
 {
     private readonly HttpClient _httpClient;
     /// <summary>
-    /// Relative paths like "test-db" resolve against this base only because it ends with a slash.
+    /// Paths like "test-db" are appended to this base, which ends with a slash.
     /// </summary>
-    private readonly string _baseUrl = "https://api.example/api/";
+    private readonly string _baseUrl = MauiProgram.Configuration["ApiBaseUrl"];
 
     public ApiService(IHttpClientFactory httpClientFactory)
     {
+        // The factory's client is shared, and its BaseAddress cannot change once any caller has
+        // sent a request, so the URL is absolute.
         _httpClient = httpClientFactory.CreateClient("API");
-        // BaseAddress is set on the shared client, so it applies to any other user of the factory
-        // too.
-        _httpClient.BaseAddress = new Uri(_baseUrl);
     }
 
     // Add test connection method
@@ -28,7 +27,7 @@ public class ApiService : IApiService
         // propagating.
         try
         {
-            var response = await _httpClient.GetAsync($"test-db");
+            var response = await _httpClient.GetAsync($"{_baseUrl}test-db");
             return response.IsSuccessStatusCode;
         }
         catch

@@ -2,6 +2,7 @@ using CommunityToolkit.Maui;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using minotec.Controls;
 using minotec.Services;
 using minotec.ViewModels;
 using minotec.Views;
@@ -13,6 +14,12 @@ namespace minotec;
 
 public static class MauiProgram
 {
+    /// <summary>
+    /// The app's settings: appsettings.json, overridden by environment variables. Classes that are
+    /// not built by dependency injection read ApiBaseUrl and RealTimeServerUrl from here.
+    /// </summary>
+    public static IConfiguration Configuration { get; private set; }
+
     public static MauiApp CreateMauiApp()
     {
         var builder = MauiApp.CreateBuilder();
@@ -31,7 +38,9 @@ public static class MauiProgram
         var stream = assembly.GetManifestResourceStream("minotec.appsettings.json");
         var config = new ConfigurationBuilder()
             .AddJsonStream(stream)
+            .AddEnvironmentVariables()
             .Build();
+        Configuration = config;
 
         // Register configuration
         builder.Configuration.AddConfiguration(config);
@@ -42,15 +51,11 @@ public static class MauiProgram
         // Update the ApiService registration
         builder.Services.AddSingleton<IApiService, ApiService>();
 
-        builder.Services.AddSingleton<AppShellViewModel>();
         builder.Services.AddSingleton<AppShell>();
-        builder.Services.AddSingleton<NfcVerificationViewModel>();
-        builder.Services.AddTransient<MainPage>();
         builder.Services.AddTransient<EmployeeProfilePage>(serviceProvider =>
             new EmployeeProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
 
         builder.Services.AddSingleton<INFCService, NFCService>();
-        builder.Services.AddSingleton<ISignalRService, SignalRService>();
 
         builder.Services.AddTransient<ProfilePage>(serviceProvider =>
             new ProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
@@ -58,11 +63,6 @@ public static class MauiProgram
         builder.Services.AddTransient<EditProfilePage>(serviceProvider =>
             new EditProfilePage(serviceProvider.GetRequiredService<IImageCacheService>()));
 
-        builder.Services.AddSingleton<ISidebarService, SidebarService>();
-        builder.Services.AddSingleton<IFormsService, FormsService>();
-        builder.Services.AddSingleton<IPdfService, PdfService>();
-        builder.Services.AddSingleton<IPhotoService, PhotoService>();
-        builder.Services.AddSingleton<IFaceCheckService, FaceCheckService>();
         builder.Services.AddTransient<SavedAgenciesPage>(serviceProvider =>
             new SavedAgenciesPage(
                 serviceProvider.GetRequiredService<IAgencyRequestService>(),
@@ -71,6 +71,10 @@ public static class MauiProgram
         builder.Services.AddSingleton<IAgencyRequestService, AgencyRequestService>();
         builder.Services.AddSingleton<IRealTimeService, RealTimeService>();
         builder.Services.AddSingleton<IImageCacheService, ImageCacheService>();
+        builder.Services.AddSingleton<IAuthenticationService, AuthenticationService>();
+        builder.Services.AddSingleton<ITapSimulatorService, TapService>();
+        builder.Services.AddSingleton<IProviderService, ProviderService>();
+        builder.Services.AddSingleton(new DatabaseService(config.GetConnectionString("Providers")));
 
 #if DEBUG
         builder.Logging.AddDebug();

@@ -12,7 +12,8 @@ namespace minotec.Models
         private string _distanceString;
 
         public string Category { get; set; }
-        public string Q2 { get; set; }
+        public string Q2 { get; set; } // Provider ID
+        public string Id => Q2;
         public string Q3 { get; set; } // Provider name
         public string Q4 { get; set; } // Street address
         public string Q5 { get; set; } // City

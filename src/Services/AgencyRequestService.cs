@@ -12,7 +12,7 @@ public class AgencyRequestService : IAgencyRequestService
 {
     private readonly HttpClient _httpClient;
     private readonly IAuthenticationService _authService;
-    private const string ApiBaseUrl = "https://ralrivex.com/api";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"].TrimEnd('/');
     private readonly JsonSerializerOptions _jsonOptions;
 
     public AgencyRequestService(

@@ -25,7 +25,7 @@ namespace minotec.Services
     public class AuthenticationService : IAuthenticationService
     {
         private readonly HttpClient _httpClient;
-        private const string ApiBaseUrl = "https://ralrivex.com/api/";
+        private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
         private const string TokenKey = "UserToken";
         private const string TokenExpirationKey = "TokenExpiration";
         private const string LastValidationKey = "LastValidation";
@@ -55,6 +55,28 @@ namespace minotec.Services
 
         private bool _isGuest;
         public UserRole CurrentRole => _currentRole;
+
+        /// <summary>
+        /// The user_id claim of the stored token, or null when there is no readable token.
+        /// </summary>
+        public string CurrentUserId
+        {
+            get
+            {
+                try
+                {
+                    var token = GetToken();
+                    if (string.IsNullOrEmpty(token)) return null;
+
+                    var jwtToken = new JwtSecurityTokenHandler().ReadToken(token) as JwtSecurityToken;
+                    return jwtToken?.Claims.FirstOrDefault(c => c.Type == "user_id")?.Value;
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
+        }
 
         public bool HasRole(UserRole role)
         {

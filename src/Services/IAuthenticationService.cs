@@ -20,10 +20,11 @@ namespace minotec.Services
         string GetToken();
         void ClearToken();
         Task<bool> RefreshAuthenticationState();
-        Task<(bool success, string message)> ChangePasswordAsync(string currentPassword, string newPassword);
+        Task<(bool Success, string Message)> ChangePasswordAsync(string currentPassword, string newPassword);
         
         // Funcionalidades de roles
         UserRole CurrentRole { get; }
+        string CurrentUserId { get; }
         /// <summary>
         /// Roles are separate enum values, so a check for one role does not imply another.
         /// </summary>

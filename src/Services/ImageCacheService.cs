@@ -19,7 +19,7 @@ public class ImageCacheService : IImageCacheService
     /// every later request from any instance.
     /// </summary>
     private readonly static HttpClient _httpClient;
-    private const string ApiBaseUrl = "https://ralrivex.com/api/";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
     private const string CacheFolder = "ProfileImages";
 
     // Static constructor to properly initialize HttpClient

@@ -24,7 +24,7 @@ public class ProviderService : IProviderService
     {
         _httpClientFactory = httpClientFactory ?? throw new ArgumentNullException(nameof(httpClientFactory));
         _authService = authService ?? throw new ArgumentNullException(nameof(authService));
-        _apiBaseUrl = "https://ralrivex.com/api";
+        _apiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"].TrimEnd('/');
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class AgencyRequestUpdateEventArgs : EventArgs
 /// </summary>
 public class RealTimeService : IRealTimeService
 {
-    private readonly string _serverUrl = "http://192.168.1.5:5001";
+    private readonly string _serverUrl = MauiProgram.Configuration["RealTimeServerUrl"];
     private SocketIOClient.SocketIO _socket;
     private bool _isInitialized = false;
 

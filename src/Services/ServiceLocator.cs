@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Maui.Controls;
-using minotec.Services.HttpClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using minotec.Utilities;
 
 namespace minotec.Services
 {
@@ -23,22 +21,7 @@ namespace minotec.Services
         /// Each property resolves anew on every read, so lifetime follows the container
         /// registration rather than this class.
         /// </summary>
-        public static IDbService DbService => GetService<IDbService>();
-        public static IToastService ToastService => GetService<IToastService>();
-        public static ICustomDialogService CustomDialogService => GetService<ICustomDialogService>();
-        public static DialogService DialogService => GetService<DialogService>();
         public static IAuthenticationService AuthService => GetService<IAuthenticationService>();
-        public static ITechnicalProblemService TechnicalProblemService =>
-            GetService<ITechnicalProblemService>();
-        public static ITechnicalProblemManager TechnicalProblemManager =>
-            GetService<ITechnicalProblemManager>();
-        public static ITechnicalProblemPopupService TechnicalProblemPopupService =>
-            GetService<ITechnicalProblemPopupService>();
-        public static IHttpClientService HttpClientService => GetService<IHttpClientService>();
-        public static DataContext ApplicationDbContext => GetService<DataContext>();
-        public static IEmailService EmailService => GetService<IEmailService>();
-        public static INavigationService NavigationService => GetService<INavigationService>();
-        public static ISocketService SocketService => GetService<ISocketService>();
         
         /// <summary>
         /// Throws instead of returning null when a type is unregistered, so callers need no null

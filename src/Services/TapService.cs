@@ -13,7 +13,7 @@ public class TapService : ITapSimulatorService
     private readonly HttpClient _httpClient;
     private readonly ObservableCollection<TapEvent> _tapHistory;
     private readonly IAuthenticationService _authService;
-    private const string ApiBaseUrl = "https://ralrivex.com/api";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"].TrimEnd('/');
 
     /// <summary>
     /// The collection is only changed on the main thread, because bound views are not thread-safe.
@@ -24,9 +24,9 @@ public class TapService : ITapSimulatorService
     public TapService(IHttpClientFactory httpClientFactory, IAuthenticationService authService)
     {
         // The client lives as long as the service, and the bearer header is replaced on each call
-        // with whatever token is current.
+        // with whatever token is current. Every call uses an absolute URL: the factory's client is
+        // shared, and its BaseAddress cannot change once any caller has sent a request.
         _httpClient = httpClientFactory.CreateClient("API");
-        _httpClient.BaseAddress = new Uri("https://ralrivex.com/");
         _authService = authService;
         _tapHistory = new ObservableCollection<TapEvent>();
     }
@@ -64,7 +64,7 @@ public class TapService : ITapSimulatorService
         var payloadJson = JsonSerializer.Serialize(payload);
 
         // Send the POST request
-        var response = await _httpClient.PostAsJsonAsync("https://ralrivex.com/api/taps", payload);
+        var response = await _httpClient.PostAsJsonAsync($"{ApiBaseUrl}/taps", payload);
         var responseContent = await response.Content.ReadAsStringAsync();
 
         response.EnsureSuccessStatusCode();

@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Alerts;
 using minotec.Services;
-using minotec.Utilities;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Maui.Core;
 using System.Text.Json;

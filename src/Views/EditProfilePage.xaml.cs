@@ -15,7 +15,7 @@ public partial class EditProfilePage : ContentPage
     private bool _isLoadingImage;
     private ImageSource _selectedImage;
     private string _selectedImagePath;
-    private const string ApiBaseUrl = "https://api.example/api/";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
 
     public EditProfilePage(IImageCacheService imageCacheService)
     {
@@ -78,7 +78,7 @@ public partial class EditProfilePage : ContentPage
 
             _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.GetAsync("https://api.example/api/user-profile");
+            var response = await _httpClient.GetAsync($"{ApiBaseUrl}user-profile");
             var responseContent = await response.Content.ReadAsStringAsync();
 
 
@@ -269,7 +269,7 @@ public partial class EditProfilePage : ContentPage
             _httpClient.DefaultRequestHeaders.Authorization =
                 new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.GetAsync("https://api.example/api/user-profile");
+            var response = await _httpClient.GetAsync($"{ApiBaseUrl}user-profile");
             return response.IsSuccessStatusCode;
         }
         catch
@@ -325,7 +325,7 @@ public partial class EditProfilePage : ContentPage
 
             _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.PostAsync("https://api.example/api/profile-image", multipartContent);
+            var response = await _httpClient.PostAsync($"{ApiBaseUrl}profile-image", multipartContent);
 
             var responseContent = await response.Content.ReadAsStringAsync();
 
@@ -379,7 +379,7 @@ public partial class EditProfilePage : ContentPage
             _httpClient.DefaultRequestHeaders.Authorization =
                 new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.GetAsync("https://api.example/api/user-profile");
+            var response = await _httpClient.GetAsync($"{ApiBaseUrl}user-profile");
             var content = await response.Content.ReadAsStringAsync();
 
             if (response.IsSuccessStatusCode)
@@ -593,7 +593,7 @@ public partial class EditProfilePage : ContentPage
             _httpClient.DefaultRequestHeaders.Clear();
             _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.PostAsync("https://api.example/api/update-profile", jsonContent);
+            var response = await _httpClient.PostAsync($"{ApiBaseUrl}update-profile", jsonContent);
 
             var responseContent = await response.Content.ReadAsStringAsync();
 

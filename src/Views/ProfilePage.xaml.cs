@@ -16,8 +16,7 @@ namespace minotec.Views;
 public partial class ProfilePage : ContentPage
 {
     private readonly HttpClient _httpClient;
-    private readonly ProfilePageViewModel _viewModel;
-    private const string ApiBaseUrl = "https://app-backend.example/api/";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
     private readonly IAuthenticationService _authService;
     private readonly IImageCacheService _imageCacheService;
     private bool _isLoadingImage;

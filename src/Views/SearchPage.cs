@@ -20,7 +20,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
 {
     private ObservableCollection<Provider> _providers;
     private readonly HttpClient _httpClient;
-    private const string ApiBaseUrl = "https://providers.example/api/";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
     private ObservableCollection<AutoCompleteEntry.SuggestionItem> _addressSuggestions;
     private AutoCompleteEntry _addressEntry;
     private readonly string _googleMapsApiKey;
@@ -445,7 +445,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
 
     private async Task<List<string>> GetZipCodes(string searchText)
     {
-        string apiUrl = $"https://providers.example/api/api/search?query={Uri.EscapeDataString(searchText)}&type=zipcode";
+        string apiUrl = $"{ApiBaseUrl}api/search?query={Uri.EscapeDataString(searchText)}&type=zipcode";
 
         HttpResponseMessage response = await _httpClient.GetAsync(apiUrl);
         if (response.IsSuccessStatusCode)
@@ -466,7 +466,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
     {
         try
         {
-            string url = $"https://providers.example/api/address-suggestions?input={Uri.EscapeDataString(input)}";
+            string url = $"{ApiBaseUrl}address-suggestions?input={Uri.EscapeDataString(input)}";
             HttpResponseMessage response = await _httpClient.GetAsync(url);
 
             if (response.IsSuccessStatusCode)

@@ -7,7 +7,7 @@ namespace minotec.Views;
 [QueryProperty("ReturnRoute", "returnRoute")]
 public partial class SignInPage : ContentPage
 {
-    private const string ServerUrl = "https://api.example";
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
     private readonly HttpClient _httpClient = new HttpClient();
     private readonly IAuthenticationService _authService;
     private string _returnRoute = "//HomePage";
@@ -161,7 +161,7 @@ public partial class SignInPage : ContentPage
         var json = JsonSerializer.Serialize(requestData);
         var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-        var signInUrl = $"{ServerUrl}/api/signin";
+        var signInUrl = $"{ApiBaseUrl}signin";
 
         HttpResponseMessage response = await _httpClient.PostAsync(signInUrl, content);
         string responseContent = await response.Content.ReadAsStringAsync();

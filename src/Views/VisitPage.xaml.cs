@@ -1,11 +1,7 @@
-using CommunityToolkit.Maui.Behaviors;
-using Java.Util;
-using Microsoft.Maui.Controls.Maps;
 using MySqlX.XDevAPI.Relational;
 using SocketIOClient;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using minotec.Data;
 using minotec.Models;
 using minotec.Services;
 using Color = Microsoft.Maui.Graphics.Color;

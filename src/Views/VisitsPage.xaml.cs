@@ -9,6 +9,7 @@ namespace minotec.Views;
 
 public partial class VisitsPage : ContentPage
 {
+    private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
     private readonly IAuthenticationService _authService;
     private ObservableCollection<VisitPair> _visits;
     public ObservableCollection<VisitPair> Visits 
@@ -144,7 +145,7 @@ public partial class VisitsPage : ContentPage
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
             
             // _userId is nonzero here, because OnAppearing returns before this call when it is 0.
-            var response = await httpClient.GetAsync($"https://tapservice.example/api/user-taps/{_userId}");
+            var response = await httpClient.GetAsync($"{ApiBaseUrl}user-taps/{_userId}");
 
             // A failed status leaves the earlier list in place, with no message shown.
             if (response.IsSuccessStatusCode)
@@ -207,7 +208,7 @@ public partial class VisitsPage : ContentPage
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
             
-            var response = await httpClient.GetAsync("https://tapservice.example/api/user-profile");
+            var response = await httpClient.GetAsync($"{ApiBaseUrl}user-profile");
 
             if (response.IsSuccessStatusCode)
             {

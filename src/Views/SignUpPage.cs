@@ -1,0 +1,5 @@
+namespace minotec.Views;
+
+public class SignUpPage : ContentPage
+{
+}
