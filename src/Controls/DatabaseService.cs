@@ -38,6 +38,7 @@ public class DatabaseService
             // column reads as an empty string.
             providers.Add(new Provider
             {
+                Category = category,
                 Q2 = reader["CCN"].ToString(),
                 Q3 = reader["NAME"].ToString(),
                 Q4 = reader["ADDRESS"].ToString(),

@@ -125,7 +125,7 @@ public class ProviderService : IProviderService
     {
         try
         {
-            using var client = _httpClientFactory.CreateClient("API");
+            var client = _httpClientFactory.CreateClient("API");
             var token = _authService.GetToken();
             if (!string.IsNullOrEmpty(token))
             {

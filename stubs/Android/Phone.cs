@@ -606,12 +606,13 @@ namespace Android
         };
 
         private static string LabelText(Label label) =>
-            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text ?? "";
+            label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : Glyphs.GetValueOrDefault(label.Text ?? "", label.Text ?? "");
 
         /// <summary>Material icon glyphs the app uses, named as the icon font names them.</summary>
         private static readonly Dictionary<string, string> Glyphs = new()
         {
-            ["\ue88a"] = "home", ["\ue8b6"] = "search", ["\ue7fd"] = "person", ["\ue896"] = "list", ["\ue887"] = "help"
+            ["\ue88a"] = "home", ["\ue8b6"] = "search", ["\ue7fd"] = "person", ["\ue896"] = "list", ["\ue887"] = "help",
+            ["\ue87d"] = "favorite", ["\ue87e"] = "favorite_border"
         };
 
         private static string ImageName(ImageSource? source) => source switch

@@ -93,7 +93,8 @@ namespace CommunityToolkit.Maui.Views
         public static async Task<object?> ShowPopupAsync(this Page page, Popup popup)
         {
             popup.Host = new PopupHostPage(popup);
-            await page.Navigation.PushModalAsync(popup.Host);
+            // Shown over the window, as the toolkit does, not through the shell's navigation.
+            await (page.Window?.Navigation ?? page.Navigation).PushModalAsync(popup.Host);
             return await popup.Result;
         }
     }
