@@ -57,7 +57,8 @@ public class ProviderService : IProviderService
             }
 
             // If no stored provider, try to determine from user's role/context
-            using (var client = _httpClientFactory.CreateClient("API"))
+            // The factory hands every caller the same client, so it is not disposed here.
+            var client = _httpClientFactory.CreateClient("API");
             {
                 var token = _authService.GetToken();
                 if (string.IsNullOrEmpty(token))
@@ -125,7 +126,7 @@ public class ProviderService : IProviderService
     {
         try
         {
-            using var client = _httpClientFactory.CreateClient("API");
+            var client = _httpClientFactory.CreateClient("API");
             var token = _authService.GetToken();
             if (!string.IsNullOrEmpty(token))
             {
