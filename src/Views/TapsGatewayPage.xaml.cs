@@ -32,13 +32,13 @@ public partial class TapsGatewayPage : ContentPage
             // Prevent reentrancy
             if (_isNavigating) return;
             
-            // If user is already authenticated, redirect to TapsPage
+            // If user is already authenticated, redirect to VisitsPage
             if (_authService.IsAuthenticated)
             {
                 // Set before the await so an OnAppearing that fires during the navigation returns
                 // early. It is cleared afterwards so a later visit can redirect again.
                 _isNavigating = true;
-                await Shell.Current.GoToAsync("//TapsPage");
+                await Shell.Current.GoToAsync("//VisitsPage");
                 _isNavigating = false;
                 return;
             }

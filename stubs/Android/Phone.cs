@@ -87,6 +87,7 @@ namespace Android
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
                 .Invoke(null, new object[] { (Func<bool>)(() => IsUiThread), (Action<Action>)Post });
             NfcAdapter.Default = nfc == "none" ? null : new NfcAdapter { IsEnabled = nfc != "off" };
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         }
 
         private static void SetDefault(Type type, string method, object implementation) =>
@@ -251,9 +252,9 @@ namespace Android
             if (Window?.Page is Page root)
             {
                 yield return root;
-                if (root is Shell shell && shell.CurrentPage != null)
+                if (ShellPage != null)
                 {
-                    yield return shell.CurrentPage;
+                    yield return ShellPage;
                 }
                 foreach (var modal in root.Navigation.ModalStack)
                 {
@@ -266,7 +267,11 @@ namespace Android
         public Page? TopPage => Run(() => Pages().LastOrDefault());
 
         /// <summary>The shell's current page, under any modal page.</summary>
-        public Page? CurrentPage => Run(() => Shell?.CurrentPage ?? Window?.Page);
+        public Page? CurrentPage => Run(() => ShellPage ?? Window?.Page);
+
+        /// <summary>The shell's own page (Shell.CurrentPage gives the modal page on top).</summary>
+        private Page? ShellPage => Shell?.Navigation.NavigationStack.LastOrDefault()
+            ?? (Shell?.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController)?.Page;
 
         public string? Route => Run(() => Shell?.CurrentState?.Location?.OriginalString);
 
@@ -373,6 +378,13 @@ namespace Android
                 picker.SelectedIndex = index;
             });
             WaitForIdle();
+        }
+
+        /// <summary>The phone's NFC setting: turns its reader on or off.</summary>
+        public bool NfcEnabled
+        {
+            get => NfcAdapter.Default?.IsEnabled == true;
+            set => NfcAdapter.Default!.IsEnabled = value;
         }
 
         /// <summary>A tag comes near the phone; false when no app took it.</summary>
@@ -486,7 +498,7 @@ namespace Android
         {
             _touchables.Clear();
             var text = new StringBuilder();
-            var shellPage = Shell?.CurrentPage ?? Window?.Page;
+            var shellPage = ShellPage ?? Window?.Page;
             text.AppendLine($"== {Shell?.CurrentState?.Location?.OriginalString ?? "(no route)"} ({shellPage?.GetType().Name})");
             if (shellPage != null)
             {

@@ -334,6 +334,13 @@ namespace Android
         }
     }
 
+    /// <summary>Named font sizes ("Small", "Title") as Android's platform gives them.</summary>
+    internal sealed class PhoneFontSizes : IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) =>
+            size switch { NamedSize.Micro => 10, NamedSize.Medium => 17, NamedSize.Large => 22, NamedSize.Title => 24, _ => 14 };
+    }
+
     /// <summary>Counts HTTP requests in flight, so the phone knows when the app has its answers.</summary>
     internal static class HttpWatch
     {
