@@ -47,13 +47,6 @@ public partial class AppShell : Shell
     private async void OnShellNavigating(
         object? sender, ShellNavigatingEventArgs e)
     {
-        // While a redirect is in progress, every other navigation request is cancelled outright.
-        if (_isNavigating)
-        {
-            e.Cancel();
-            return;
-        }
-
         try
         {
             string targetLocation = e.Target?.Location?.ToString() ?? string.Empty;
@@ -71,6 +64,14 @@ public partial class AppShell : Shell
             // Public routes return without cancelling, so the shell navigates normally.
             if (IsAllowedRoute(targetLocation, allowedRoutes))
             {
+                return;
+            }
+
+            // While a redirect is in progress, every other protected request is cancelled outright;
+            // the redirect itself goes to a public gateway, so it passes above.
+            if (_isNavigating)
+            {
+                e.Cancel();
                 return;
             }
 

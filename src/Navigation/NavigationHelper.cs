@@ -46,7 +46,7 @@ public static class NavigationHelper
                         await Shell.Current.GoToAsync("//EmployeeVisitsPage");
                         break;
                     case "//QuestionPage":
-                        await Shell.Current.GoToAsync("//EmployeeHelpPage");
+                        await Shell.Current.GoToAsync("//QuestionPage");
                         break;
                     default:
                         await Shell.Current.GoToAsync(route);

@@ -525,7 +525,7 @@ public partial class EditProfilePage : ContentPage
         return true;
     }
 
-    private bool IsValidEmail(string email)
+    internal static bool IsValidEmail(string email)
     {
         try
         {
@@ -538,7 +538,7 @@ public partial class EditProfilePage : ContentPage
         }
     }
 
-    private bool IsValidPhoneNumber(string phoneNumber)
+    internal static bool IsValidPhoneNumber(string phoneNumber)
     {
         // Basic phone number validation
         return System.Text.RegularExpressions.Regex.IsMatch(phoneNumber, @"^\+?[\d\s-]{10,15}$");

@@ -87,6 +87,7 @@ namespace Android
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
                 .Invoke(null, new object[] { (Func<bool>)(() => IsUiThread), (Action<Action>)Post });
             NfcAdapter.Default = nfc == "none" ? null : new NfcAdapter { IsEnabled = nfc != "off" };
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         }
 
         private static void SetDefault(Type type, string method, object implementation) =>

@@ -1,0 +1,9 @@
+namespace minotec.Views;
+
+public partial class LoadingPage : ContentPage
+{
+    public LoadingPage()
+    {
+        InitializeComponent();
+    }
+}

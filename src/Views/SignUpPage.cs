@@ -1,5 +1,0 @@
-namespace minotec.Views;
-
-public class SignUpPage : ContentPage
-{
-}
