@@ -20,8 +20,10 @@ namespace Mopups.Services
 
         public IReadOnlyList<PopupPage> PopupStack => _popupStack;
 
+        // The window's navigation, not the shell's: like the real overlay, a popup is no shell
+        // navigation, so the shell's Navigating event does not see it.
         private static INavigation Navigation =>
-            Application.Current?.Windows.FirstOrDefault()?.Page?.Navigation
+            Application.Current?.Windows.FirstOrDefault()?.Navigation
             ?? throw new InvalidOperationException("No window to show a popup in");
 
         public async Task PushAsync(PopupPage page, bool animate = true)
