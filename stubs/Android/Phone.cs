@@ -88,7 +88,6 @@ namespace Android
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
                 .Invoke(null, new object[] { (Func<bool>)(() => IsUiThread), (Action<Action>)Post });
             NfcAdapter.Default = nfc == "none" ? null : new NfcAdapter { IsEnabled = nfc != "off" };
-            DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         }
 
         private static void SetDefault(Type type, string method, object implementation) =>
@@ -203,6 +202,8 @@ namespace Android
             Context = context;
             Window = window;
             window.Handler = new PhoneWindowHandler(context, window);
+            // A modal page is on the screen before it appears, so its alerts can show from OnAppearing.
+            window.ModalPushing += (_, e) => e.Modal.Handler ??= new PhoneViewHandler(context, e.Modal);
             if (window.Page is Shell shell)
             {
                 shell.PropertyChanged += (_, e) =>

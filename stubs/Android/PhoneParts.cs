@@ -88,16 +88,6 @@ namespace Android
         }
     }
 
-    /// <summary>Named font sizes (FontSize="Large" in XAML), as Android gives them.</summary>
-    internal sealed class PhoneFontSizes : IFontNamedSizeService
-    {
-        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
-        {
-            NamedSize.Micro => 10, NamedSize.Medium => 17, NamedSize.Large => 22, NamedSize.Title => 24,
-            NamedSize.Caption => 12, NamedSize.Body or NamedSize.Subtitle => 16, _ => 14
-        };
-    }
-
     /// <summary>A JSON file of keys and values, as Android keeps shared preferences.</summary>
     internal class JsonStore
     {
