@@ -78,6 +78,7 @@ namespace Android
         private void Install(string nfc)
         {
             DispatcherProvider.SetCurrent(new UiDispatcherProvider(this));
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
             SetDefault(typeof(Preferences), "SetDefault", new PhonePreferences(Path.Combine(DataFolder, "preferences.json")));
             SetDefault(typeof(SecureStorage), "SetDefault", new PhoneSecureStorage(Path.Combine(DataFolder, "secure-storage.json")));
             SetDefault(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(DataFolder));

@@ -334,6 +334,23 @@ namespace Android
         }
     }
 
+    /// <summary>Android's named font sizes, in sp.</summary>
+    internal sealed class PhoneFontSizes : IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small => 14,
+            NamedSize.Medium => 17,
+            NamedSize.Large => 22,
+            NamedSize.Title => 24,
+            NamedSize.Header => 96,
+            NamedSize.Subtitle => 16,
+            NamedSize.Caption => 12,
+            _ => 14
+        };
+    }
+
     /// <summary>Counts HTTP requests in flight, so the phone knows when the app has its answers.</summary>
     internal static class HttpWatch
     {
