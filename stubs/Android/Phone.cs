@@ -85,6 +85,7 @@ namespace Android
             SetDefault(typeof(Launcher), "SetDefault", new PhoneLauncher(this));
             SetDefault(typeof(FilePicker), "SetDefault", new PhonePicker(this));
             SetDefault(typeof(MediaPicker), "SetDefault", new PhonePicker(this));
+            PhonePicker.InstallFileTypes();
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
                 .Invoke(null, new object[] { (Func<bool>)(() => IsUiThread), (Action<Action>)Post });
             NfcAdapter.Default = nfc == "none" ? null : new NfcAdapter { IsEnabled = nfc != "off" };

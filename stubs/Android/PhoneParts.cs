@@ -220,6 +220,26 @@ namespace Android
             _phone = phone;
         }
 
+        /// <summary>
+        /// The picker's file types (FilePickerFileType.Images...) come from platform code that throws
+        /// on plain net10.0, in the type's static initializer: here each is "any file".
+        /// </summary>
+        public static void InstallFileTypes()
+        {
+            var harmony = new HarmonyLib.Harmony("phone.filetypes");
+            foreach (var name in new[] { "Image", "Png", "Jpeg", "Video", "Pdf" })
+            {
+                harmony.Patch(HarmonyLib.AccessTools.Method(typeof(FilePickerFileType), $"Platform{name}FileType"),
+                    prefix: new HarmonyLib.HarmonyMethod(typeof(PhonePicker), nameof(AnyFile)));
+            }
+        }
+
+        private static bool AnyFile(ref FilePickerFileType __result)
+        {
+            __result = new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>> { [DevicePlatform.Android] = new[] { "*/*" } });
+            return false;
+        }
+
         private FileResult? Take()
         {
             var path = _phone.NextPhoto;
