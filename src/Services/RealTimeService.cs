@@ -45,6 +45,7 @@ public class RealTimeService : IRealTimeService
                 long l => (int)l,
                 int i => i,
                 string s => int.Parse(s),
+                JsonElement j => int.Parse(j.ToString()),
                 _ => Convert.ToInt32(value)
             };
         }
