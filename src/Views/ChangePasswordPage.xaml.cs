@@ -103,9 +103,9 @@ public partial class ChangePasswordPage : ContentPage
                 CurrentPasswordEntry.Text = string.Empty;
                 NewPasswordEntry.Text = string.Empty;
                 ConfirmPasswordEntry.Text = string.Empty;
-                // ".." goes back one level. The back button instead goes to the absolute
-                // SettingsPage route.
-                await Shell.Current.GoToAsync("..");
+                // The page is opened by an absolute route, so there is no level to go back to:
+                // like the back button, it returns to the SettingsPage route.
+                await Shell.Current.GoToAsync("//SettingsPage");
             }
             else
             {
