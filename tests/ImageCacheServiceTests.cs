@@ -62,9 +62,9 @@ public class ImageCacheServiceTests
         Assert.Equal(new byte[] { 7, 8, 9 }, Bytes("1", forceRefresh: true));
         Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(_images.GetCachedImagePath("1")));
 
-        // No image on the server: null, and the cached file stays.
-        Cache("2", 5);
-        Assert.Null(Bytes("2", forceRefresh: true));
-        Assert.Equal(new byte[] { 5 }, Bytes("2"));
+        // No image on the server (the supervisor never uploads one): null, and the cached file stays.
+        Cache("4", 5);
+        Assert.Null(Bytes("4", forceRefresh: true));
+        Assert.Equal(new byte[] { 5 }, Bytes("4"));
     }
 }
