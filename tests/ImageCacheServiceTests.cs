@@ -48,7 +48,7 @@ public class ImageCacheServiceTests
     public void RefreshFetchesTheServerImageAndCachesIt()
     {
         _app.Reset();
-        _app.SignIn(PhoneFixture.ClientEmail);
+        _app.SignIn("client2@example.com");
         var token = _app.Phone.Run(() => _app.Service<IAuthenticationService>().GetToken());
         using (var http = new HttpClient())
         using (var form = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 7, 8, 9 }), "image", "me.png" } })
@@ -57,10 +57,10 @@ public class ImageCacheServiceTests
             http.PostAsync(MauiProgram.Configuration["ApiBaseUrl"] + "profile-image", form).Result.EnsureSuccessStatusCode();
         }
 
-        Cache("1", 1);
-        Assert.Equal(new byte[] { 1 }, Bytes("1"));
-        Assert.Equal(new byte[] { 7, 8, 9 }, Bytes("1", forceRefresh: true));
-        Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(_images.GetCachedImagePath("1")));
+        Cache("2", 1);
+        Assert.Equal(new byte[] { 1 }, Bytes("2"));
+        Assert.Equal(new byte[] { 7, 8, 9 }, Bytes("2", forceRefresh: true));
+        Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(_images.GetCachedImagePath("2")));
 
         // No image on the server (the supervisor never uploads one): null, and the cached file stays.
         Cache("4", 5);
