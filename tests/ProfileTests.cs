@@ -42,7 +42,7 @@ public class ProfileTests
         Assert.True(_app.Shows("Alice Morgan"));
         Assert.Contains("(555) 123-4567", Phone.Screen());
         Assert.Contains(PhoneFixture.ClientEmail, Phone.Screen());
-        Assert.Contains("Image default_profile.svg", Phone.Screen());
+        Assert.True(Phone.Screen().Contains("Image default_profile.svg"), Phone.Screen());
     }
 
     [Fact]
