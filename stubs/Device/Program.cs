@@ -6,10 +6,6 @@ using Android;
 var phone = Phone.Start(typeof(minotec.MainApplication).Assembly,
     Environment.GetEnvironmentVariable("DEVICE_DATA") ?? ".device",
     Environment.GetEnvironmentVariable("DEVICE_NFC") ?? "on");
-if (Environment.GetEnvironmentVariable("DEVICE_DEBUG") != null)
-{
-    AppDomain.CurrentDomain.FirstChanceException += (_, e) => Console.Error.WriteLine($"!! {e.Exception.GetType().Name}: {e.Exception.Message}");
-}
 var gate = new object();
 var shown = "";
 phone.Output = line =>
@@ -75,12 +71,7 @@ while ((input = Console.ReadLine()) != null)
             case "photo": phone.NextPhoto = rest; break;
             case "go": phone.Go(rest); break;
             case "back": phone.Back(); break;
-            case "screen":
-                if (Environment.GetEnvironmentVariable("DEVICE_DEBUG") != null)
-                {
-                    phone.Errors.ForEach(e => Console.WriteLine($"! {e}"));
-                }
-                break;
+            case "screen": break;
             case "quit": return;
             default: Console.WriteLine($"unknown command '{parts[0]}'"); continue;
         }
