@@ -40,7 +40,8 @@ public class ApiDatabaseTests
         var db = _app.Service<DatabaseService>();
         var allZips = new List<string> { "60614", "60615", "60616", "62701" };
 
-        // Home health (any case): 12 sample rows, the first skipped; suite numbers cut, "Not Available" is 0.
+        // Home health (any case): 12 sample rows, at most 10 given; suite numbers cut, "Not Available" is 0.
+        Assert.Equal(3, (await db.GetProvidersByCategory("homehealth", new List<string> { "60616" })).Count);
         var homeHealth = await db.GetProvidersByCategory("HomeHealth", allZips);
         Assert.Equal(10, homeHealth.Count);
         Assert.All(homeHealth, p => Assert.Contains(p.Q6, allZips));

@@ -27,9 +27,10 @@ public class HomePageTests
     {
         Search("60614, 60615");
 
-        Assert.True(_app.Shows("5 Results"));
+        Assert.True(_app.Shows("6 Results"));
         var screen = _app.Phone.Screen();
         Assert.Contains("Home Health", screen);
+        Assert.Contains("BIRCHWOOD HOME HEALTH", screen);
         Assert.Contains("LAKEVIEW CARE AT HOME", screen);
         Assert.Contains("KENWOOD VISITING NURSES", screen);
         Assert.Contains("★ 3.2", screen);

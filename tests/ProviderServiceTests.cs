@@ -47,6 +47,11 @@ public class ProviderServiceTests
         Assert.Equal(("147001", "homehealth", "BIRCHWOOD HOME HEALTH"), (current.Id, current.Category, current.Name));
         Assert.Same(current, _app.Phone.Await(() => service.GetCurrentProviderAsync()));
         Assert.Equal("147001", _app.Phone.Await(() => SecureStorage.GetAsync("CurrentProviderId")));
+
+        // A stored id that the server no longer knows gives way to the current provider.
+        _app.Phone.Await(() => service.SetCurrentProviderAsync(new Provider { Q2 = "999999", Category = "hospice" }));
+        Assert.Equal("147001", _app.Phone.Await(() => NewService().GetCurrentProviderAsync()).Id);
+        Assert.Equal("147001", _app.Phone.Await(() => SecureStorage.GetAsync("CurrentProviderId")));
     }
 
     [Fact]

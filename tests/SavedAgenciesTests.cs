@@ -108,5 +108,13 @@ public class SavedAgenciesTests
         {
             realTime.OnAgencyRequestUpdate -= handler;
         }
+
+        // Disconnect keeps the connection closed; opening the page again connects anew.
+        realTime.Disconnect();
+        Thread.Sleep(1500);
+        Assert.False(realTime.IsConnected);
+        Phone.Go("//HomePage");
+        Phone.Go("//SavedAgenciesPage");
+        Assert.True(Phone.WaitFor(() => realTime.IsConnected));
     }
 }

@@ -60,8 +60,7 @@ public class DatabaseService
         {
             case "homehealth":
                 // An unavailable rating becomes 0. The regex removes a SUITE, STE or UNIT number,
-                // so "1 MAIN ST STE 200" becomes "1 MAIN ST". OFFSET 1 skips the first matching
-                // row.
+                // so "1 MAIN ST STE 200" becomes "1 MAIN ST".
                 return @"SELECT
                         HH_Provider.Q2 AS CCN,
                         CASE WHEN HHCAHPS_Provider.Q2 = 'Not Available' THEN 0 ELSE HHCAHPS_Provider.Q2 END AS RATING,
@@ -73,7 +72,7 @@ public class DatabaseService
                     FROM HHCAHPS_Provider
                     INNER JOIN HH_Provider ON HHCAHPS_Provider.Q1 = HH_Provider.Q2
                     WHERE HH_Provider.Q6 IN (@zipcodes)
-                    LIMIT 10 OFFSET 1";
+                    LIMIT 10";
 
             case "hospice":
                 return @"SELECT DISTINCT

@@ -79,8 +79,8 @@ public class AgencyRequestService : IAgencyRequestService
             var response = await _httpClient.GetAsync(url);
             var responseContent = await response.Content.ReadAsStringAsync();
             
-            // Unlike the other calls, a non-success status returns an empty list rather than
-            // throwing, so callers cannot tell failure from no requests.
+            // Like the other calls, a non-success status throws, so callers can tell failure from
+            // no requests.
             if (response.IsSuccessStatusCode)
             {
                 try 
@@ -96,6 +96,7 @@ public class AgencyRequestService : IAgencyRequestService
                     throw;
                 }
             }
+            response.EnsureSuccessStatusCode();
             return new List<AgencyRequest>();
         }
         catch (Exception)

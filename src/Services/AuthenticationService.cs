@@ -555,7 +555,8 @@ namespace minotec.Services
                 {
                     try
                     {
-                        var errorResponse = JsonSerializer.Deserialize<ErrorResponse>(responseContent);
+                        var errorResponse = JsonSerializer.Deserialize<ErrorResponse>(responseContent,
+                            new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                         return (false, errorResponse?.Message ?? "Failed to change password");
                     }
                     catch

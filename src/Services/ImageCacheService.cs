@@ -15,8 +15,8 @@ public class ImageCacheService : IImageCacheService
     private readonly string _cacheFolder;
     private readonly IAuthenticationService _authService;
     /// <summary>
-    /// One client shared by every instance, so the bearer header set on it in one call applies to
-    /// every later request from any instance.
+    /// One client shared by every instance; each request carries its own bearer header, so loads
+    /// running at once do not touch the client's shared headers.
     /// </summary>
     private readonly static HttpClient _httpClient;
     private static readonly string ApiBaseUrl = MauiProgram.Configuration["ApiBaseUrl"];
@@ -73,14 +73,13 @@ public class ImageCacheService : IImageCacheService
                 return null;
             }
 
-            // Configure headers for authentication
-            _httpClient.DefaultRequestHeaders.Authorization =
-                new AuthenticationHeaderValue("Bearer", authToken);
-
             // Request the image from backend
             var url = $"{ApiBaseUrl}profile-image/{userId}";
             // Relative to the base URL, e.g. user "42" gives ".../api/profile-image/42".
-            var response = await _httpClient.GetAsync(url);
+            using var request = new HttpRequestMessage(HttpMethod.Get, url);
+            // Configure headers for authentication
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+            var response = await _httpClient.SendAsync(request);
 
             if (!response.IsSuccessStatusCode)
             {

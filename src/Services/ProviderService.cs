@@ -28,9 +28,9 @@ public class ProviderService : IProviderService
     }
 
     /// <summary>
-    /// Checks the memory copy, then the stored id and category, then asks the server. It returns
-    /// null when unauthenticated or on any failure, so errors from GetProviderByIdAsync are
-    /// swallowed here.
+    /// Checks the memory copy, then the stored id and category, then asks the server. A stored id
+    /// the server answers with an error status is cleared in favour of the current provider. It
+    /// returns null when unauthenticated or on any other failure.
     /// </summary>
     public async Task<Provider?> GetCurrentProviderAsync()
     {
@@ -51,9 +51,18 @@ public class ProviderService : IProviderService
             // Both values are needed because the lookup endpoint requires the category.
             if (!string.IsNullOrEmpty(storedProviderId) && !string.IsNullOrEmpty(storedCategory))
             {
-                // Try to fetch provider by ID and category
-                _currentProvider = await GetProviderByIdAsync(storedProviderId, storedCategory);
-                return _currentProvider;
+                try
+                {
+                    // Try to fetch provider by ID and category
+                    _currentProvider = await GetProviderByIdAsync(storedProviderId, storedCategory);
+                    return _currentProvider;
+                }
+                catch (HttpRequestException ex) when (ex.StatusCode.HasValue)
+                {
+                    // The server no longer knows the stored id: forget it and ask for the
+                    // current provider below.
+                    await ClearCurrentProviderAsync();
+                }
             }
 
             // If no stored provider, try to determine from user's role/context

@@ -57,7 +57,7 @@ public class RealTimeService : IRealTimeService
 
     public async Task InitializeAsync()
     {
-        // Cleared on disconnect, so a later call builds a second socket with its own handlers.
+        // Cleared on disconnect, so a later call builds a new socket; the old one is closed first.
         if (_isInitialized) return;
 
         try
@@ -72,6 +72,14 @@ public class RealTimeService : IRealTimeService
                 ReconnectionDelay = 2000
             };
 
+            // A socket left from an earlier connection is closed and released, so its handlers
+            // raise no second event.
+            if (_socket != null)
+            {
+                await _socket.DisconnectAsync();
+                _socket.Dispose();
+            }
+
             _socket = new SocketIOClient.SocketIO(_serverUrl, options);
 
             // Set up connection event handlers
@@ -83,8 +91,9 @@ public class RealTimeService : IRealTimeService
             _socket.OnDisconnected += (sender, e) =>
             {
                 _isInitialized = false;
-                // Attempt to reconnect
-                _ = Task.Run(async () => await ReconnectAsync());
+                // Attempt to reconnect, unless Disconnect closed the connection on purpose
+                if (e != DisconnectReason.IOClientDisconnect)
+                    _ = Task.Run(async () => await ReconnectAsync());
             };
 
             _socket.OnReconnected += (sender, e) =>
@@ -101,8 +110,8 @@ public class RealTimeService : IRealTimeService
             {
                 try
                 {
-                    // A missing key throws KeyNotFoundException and the message is dropped without
-                    // a trace.
+                    // A missing key throws KeyNotFoundException and the message is dropped; the
+                    // catch below logs it.
                     var data = response.GetValue<Dictionary<string, object>>(0);
                     
                     var requestId = SafeConvertToInt32(data["requestId"]);
@@ -130,6 +139,7 @@ public class RealTimeService : IRealTimeService
                 }
                 catch (Exception ex)
                 {
+                    System.Diagnostics.Debug.WriteLine($"Agency request update error: {ex}");
                 }
             });
 
