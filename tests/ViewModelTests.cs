@@ -77,11 +77,12 @@ public class SignInViewModelTests
     }
 
     [Fact]
-    public void SignInCommandGoesHomeUnlessBusy()
+    public void SignInCommandChecksTheCredentialsAndGoesHomeUnlessBusy()
     {
         _app.Reset();
         _app.Phone.Go("//SignInPage");
-        var vm = _app.Phone.Run(() => new SignInViewModel(_app.Service<IAuthenticationService>()) { IsBusy = true });
+        var auth = _app.Service<IAuthenticationService>();
+        var vm = _app.Phone.Run(() => new SignInViewModel(auth) { Email = PhoneFixture.ClientEmail, Password = "wrong", IsBusy = true });
 
         _app.Phone.Run(() => vm.SignInCommand.Execute(null));
         _app.Phone.WaitForIdle();
@@ -92,6 +93,18 @@ public class SignInViewModelTests
             vm.IsBusy = false;
             vm.SignInCommand.Execute(null);
         });
+        Assert.True(_app.Phone.WaitFor(() => _app.Phone.Alerts.Count > 0));
+        Assert.Equal("Sign in failed", _app.Phone.Alerts[^1].Message);
+        _app.Phone.Answer("OK");
+        Assert.Equal("//SignInPage", _app.Phone.Route);
+        Assert.False(auth.IsAuthenticated);
+
+        _app.Phone.Run(() =>
+        {
+            vm.Password = PhoneFixture.Password;
+            vm.SignInCommand.Execute(null);
+        });
         Assert.True(_app.Phone.WaitFor(() => _app.Phone.Route == "//HomePage" && !vm.IsBusy));
+        Assert.True(auth.IsAuthenticated);
     }
 }

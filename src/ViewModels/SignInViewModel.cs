@@ -20,6 +20,7 @@ namespace minotec.ViewModels
         private string _email;
         private string _password;
         private bool _isBusy;
+        private readonly HttpClient _httpClient = new HttpClient();
 
         public string Email
         {
@@ -69,8 +70,18 @@ namespace minotec.ViewModels
 
             try
             {
-                // No credential check happens here; the command only navigates to the home page.
                 IsBusy = true;
+
+                // The server checks the credentials; only the token it returns signs the user in
+                // through the authentication service.
+                var response = await _httpClient.PostAsJsonAsync($"{MauiProgram.Configuration["ApiBaseUrl"]}signin", new { email = Email, password = Password });
+                var reply = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<Views.ServerSignInResponse>() : null;
+                if (string.IsNullOrEmpty(reply?.Token))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Error", "Sign in failed", "OK");
+                    return;
+                }
+                _authService.SetToken(reply.Token);
 
                 // Navigate to Home by going to root
                 await Shell.Current.GoToAsync("//HomePage");

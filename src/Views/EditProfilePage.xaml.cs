@@ -289,8 +289,10 @@ public partial class EditProfilePage : ContentPage
 
             if (result != null)
             {
-                var stream = await result.OpenReadAsync();
-                ProfileImage.Source = ImageSource.FromStream(() => stream);
+                // The path is kept for the upload at save time; each load of the image opens the
+                // file afresh, and the loader disposes that stream.
+                _selectedImagePath = result.FullPath;
+                ProfileImage.Source = ImageSource.FromStream(_ => result.OpenReadAsync());
             }
         }
         catch (Exception ex)

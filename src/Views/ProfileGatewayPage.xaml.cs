@@ -31,12 +31,10 @@ public partial class ProfileGatewayPage : ContentPage
         {
             base.OnAppearing();
             
-            // Redirect to Profile gateway page if not authenticated
-            if (!_authService.IsAuthenticated)
+            // A signed-in user is sent on to the profile; a signed-out one stays on this page
+            if (_authService.IsAuthenticated)
             {
-                // When not authenticated this navigates to the absolute route of this same page,
-                // then stops before loading the profile.
-                await Shell.Current.GoToAsync("//ProfileGatewayPage");
+                await Shell.Current.GoToAsync("//ProfilePage");
                 return ;
             }
             

@@ -313,7 +313,7 @@ public partial class ProfilePage : ContentPage
             var photo = await MediaPicker.PickPhotoAsync();
             if (photo != null)
             {
-                var stream = await photo.OpenReadAsync();
+                using var stream = await photo.OpenReadAsync();
             }
         }
         catch (Exception ex)

@@ -222,7 +222,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
 
             // The No Results alert only appears when the fetch returns nothing. If every fetched
             // provider fails the rating filter, the list stays empty with no alert.
-            if (providerList.Count > 0)
+            if (providerList?.Count > 0)
             {
                 foreach (var provider in providerList)
                 {
@@ -233,7 +233,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
                     }
                 }
             }
-            else
+            else if (providerList != null)
             {
                 await DisplayAlert("No Results", "No providers found matching your search criteria.", "OK");
             }
@@ -380,7 +380,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
                         }
 
                         // Ratings apply to home health providers only
-                        if (provider.Category.ToLower() == "homehealth")
+                        if (provider.Category?.ToLower() == "homehealth")
                         {
                             provider.Q16 = providerData.Q16;
                             // Ensure we have a non-null value even if API returned null
@@ -405,7 +405,8 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
         catch (Exception ex)
         {
             await DisplayAlert("Error", $"An unexpected error occurred: {ex.Message}", "OK");
-            return new List<Provider>();
+            // Null, not an empty list, so the caller does not also report no results.
+            return null;
         }
     }
 
@@ -433,6 +434,8 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
         }
 
         var suggestions = await GetAddressSuggestions(newText);
+        // An answer for text the user has typed past is dropped; a later request fills the list.
+        if (newText != SearchText) return;
         // Cleared after the await so the old suggestions stay visible while the request is in
         // flight.
         AddressSuggestions.Clear();

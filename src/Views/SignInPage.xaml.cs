@@ -59,9 +59,11 @@ public partial class SignInPage : ContentPage
                 _isNavigating = false;
             }
         }
-        catch
+        catch (Exception ex)
         {
             _isNavigating = false;
+            System.Diagnostics.Debug.WriteLine($"Back navigation error: {ex}");
+            await DisplayAlert("Error", "An unexpected error occurred", "OK");
         }
     }
 

@@ -157,10 +157,9 @@ public partial class VisitsPage : ContentPage
                 if (visitsResponse?.Visits != null)
                 {
                     // Each visit is a single row that holds both the in and out times, and both
-                    // times come from the same Date. An EndTime that falls after midnight
-                    // therefore sorts as earlier than the TapInTime. DateTime.Parse follows the
-                    // current culture and throws on malformed text, and one bad row drops the
-                    // whole list.
+                    // times come with the same Date, so an EndTime earlier than the Time falls on
+                    // the next day. DateTime.Parse follows the current culture and throws on
+                    // malformed text, and one bad row drops the whole list.
                     var visitPairs = visitsResponse.Visits.Select(v => new VisitPair 
                     { 
                         EmployeeId = v.EmployeeId,
@@ -175,6 +174,10 @@ public partial class VisitsPage : ContentPage
                     })
                     .OrderByDescending(v => v.TapInTime)
                     .ToList();
+                    foreach (var visit in visitPairs.Where(v => v.TapOutTime < v.TapInTime))
+                    {
+                        visit.TapOutTime = visit.TapOutTime.AddDays(1);
+                    }
 
                     // Update collection on UI thread
                     await MainThread.InvokeOnMainThreadAsync(() => 
