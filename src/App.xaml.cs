@@ -28,10 +28,10 @@ public partial class App : Microsoft.Maui.Controls.Application
             // A stored guest flag wins over any signed-in session, so a guest always starts on the
             // customer home screen.
             var isGuest = Microsoft.Maui.Storage.Preferences.Default.Get("IsGuest", false);
-            var startPage = "//SignInPage";
+            var startPage = "//HomePage";
 
-            // Signed-out users are treated as clients rather than sent to sign-in; only an
-            // authenticated non-employee reaches "//SignInPage".
+            // Signed-out users are treated as clients rather than sent to sign-in; an
+            // authenticated non-employee starts on "//HomePage" as well.
             if (isGuest || !_authService.IsAuthenticated)
             {
                 _authService.SetDefaultRole(Models.UserRole.Client);
@@ -45,8 +45,10 @@ public partial class App : Microsoft.Maui.Controls.Application
 
             MainPage = new AppShell(_authService, startPage);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            System.Diagnostics.Debug.WriteLine($"App start error: {ex}");
+            throw;
         }
     }
 }

@@ -231,6 +231,9 @@ public class MainActivity : MauiAppCompatActivity
                             tech.Connect();
                             tech.Close();
                         }
+
+                        // The tag that launched the app reaches the NFC service like a later scan.
+                        ServiceLocator.GetService<INFCService>()?.HandleNewIntent(intent);
                     }
                 }
                 else if (intent.Extras != null)

@@ -170,9 +170,8 @@ public partial class NavigationBar : ContentView
                     try
                     {
                         var isGuest = Preferences.Default.Get("IsGuest", false);
-                        // _authService is dereferenced without a null check here; a null service
-                        // throws and the catch swallows it, so the tap does nothing.
-                        if (!_authService.IsAuthenticated || isGuest)
+                        // A null service counts as signed out, as in SetupNavbar.
+                        if (!(_authService?.IsAuthenticated ?? false) || isGuest)
                         {
                             await Shell.Current.GoToAsync("//ProfileGatewayPage", true);
                         }
@@ -192,7 +191,7 @@ public partial class NavigationBar : ContentView
                     try
                     {
                         var isGuest = Preferences.Default.Get("IsGuest", false);
-                        if (!_authService.IsAuthenticated || isGuest)
+                        if (!(_authService?.IsAuthenticated ?? false) || isGuest)
                         {
                             await Shell.Current.GoToAsync("//TapsGatewayPage", true);
                         }
@@ -223,7 +222,7 @@ public partial class NavigationBar : ContentView
         try
         {
             var isGuest = Preferences.Default.Get("IsGuest", false);
-            if (!_authService.IsAuthenticated || isGuest)
+            if (!(_authService?.IsAuthenticated ?? false) || isGuest)
             {
                 // Handle navigation for non-authenticated users
                 if (route.Contains("ProfilePage"))

@@ -12,15 +12,22 @@ public class RotateBehavior : Behavior<Image>
         StartAnimation(image);
     }
 
+    protected override void OnDetachingFrom(Image image)
+    {
+        base.OnDetachingFrom(image);
+        image.CancelAnimations();
+    }
+
     /// <summary>
-    /// Loops forever: rotate to 360 over 2 s linearly, then reset to 0 so the next RotateTo
+    /// Loops until detached: rotate to 360 over 2 s linearly, then reset to 0 so the next RotateTo
     /// animates a full turn again instead of doing nothing.
     /// </summary>
     private async void StartAnimation(Image image)
     {
         while (true)
         {
-            await image.RotateTo(360, 2000, Easing.Linear);
+            // RotateTo answers true once its animation is cancelled, as on detaching.
+            if (await image.RotateTo(360, 2000, Easing.Linear)) return;
             image.Rotation = 0;
         }
     }
