@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace minotec
+{
+    public interface IApiService
+    {
+        Task<bool> ValidateApiConnection();
+    }
+}
