@@ -109,19 +109,19 @@ public partial class NavigationBar : ContentView
 
                 // The column argument of CreateNavButton is not used for placement; the Add calls
                 // below set the position.
-                var button1 = CreateNavButton("\ue88a", 0);
-                var button2 = CreateNavButton("\ue896", 1);
-                var button3 = CreateNavButton("\ue7fd", 2);
+                var homeButton = CreateNavButton("\ue88a", 0);
+                var visitsButton = CreateNavButton("\ue896", 1);
+                var settingsButton = CreateNavButton("\ue7fd", 2);
 
                 // Employee routes are absolute ("//"), replacing the navigation stack rather than
                 // pushing onto it.
-                button1.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeHomePage");
-                button2.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeVisitsPage");
-                button3.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeSettingsPage");
+                homeButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeHomePage");
+                visitsButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeVisitsPage");
+                settingsButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//EmployeeSettingsPage");
 
-                NavbarGrid.Add(button1, 0, 0);
-                NavbarGrid.Add(button2, 1, 0);
-                NavbarGrid.Add(button3, 2, 0);
+                NavbarGrid.Add(homeButton, 0, 0);
+                NavbarGrid.Add(visitsButton, 1, 0);
+                NavbarGrid.Add(settingsButton, 2, 0);
             }
             catch (Exception)
             {
@@ -148,24 +148,24 @@ public partial class NavigationBar : ContentView
                     new ColumnDefinition { Width = GridLength.Star }
                 };
 
-                var button1 = CreateNavButton("\ue88a", 0);
-                var button2 = CreateNavButton("\ue8b6", 1);
-                var button3 = CreateNavButton("\ue7fd", 2);
-                var button4 = CreateNavButton("\ue896", 3);
-                var button5 = CreateNavButton("\ue887", 4);
+                var homeButton = CreateNavButton("\ue88a", 0);
+                var searchButton = CreateNavButton("\ue8b6", 1);
+                var profileButton = CreateNavButton("\ue7fd", 2);
+                var visitsButton = CreateNavButton("\ue896", 3);
+                var questionButton = CreateNavButton("\ue887", 4);
 
-                NavbarGrid.Add(button1, 0, 0);
-                NavbarGrid.Add(button2, 1, 0);
-                NavbarGrid.Add(button3, 2, 0);
-                NavbarGrid.Add(button4, 3, 0);
-                NavbarGrid.Add(button5, 4, 0);
+                NavbarGrid.Add(homeButton, 0, 0);
+                NavbarGrid.Add(searchButton, 1, 0);
+                NavbarGrid.Add(profileButton, 2, 0);
+                NavbarGrid.Add(visitsButton, 3, 0);
+                NavbarGrid.Add(questionButton, 4, 0);
 
-                button1.Clicked += async (s, e) => await Shell.Current.GoToAsync("//HomePage");
-                button2.Clicked += async (s, e) => await Shell.Current.GoToAsync("//SearchPage");
+                homeButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//HomePage");
+                searchButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//SearchPage");
                 // Access is checked at click time, not build time, so a sign-in or guest change
                 // after the bar was built still routes correctly. Signed-out users and guests go
                 // to the gateway page instead of the profile.
-                button3.Clicked += async (s, e) =>
+                profileButton.Clicked += async (s, e) =>
                 {
                     try
                     {
@@ -186,7 +186,7 @@ public partial class NavigationBar : ContentView
                 };
                 // Same click-time check as the profile button; blocked users get the taps gateway
                 // instead of the visits page.
-                button4.Clicked += async (s, e) =>
+                visitsButton.Clicked += async (s, e) =>
                 {
                     try
                     {
@@ -204,7 +204,7 @@ public partial class NavigationBar : ContentView
                     {
                     }
                 };
-                button5.Clicked += async (s, e) => await Shell.Current.GoToAsync("//QuestionPage");
+                questionButton.Clicked += async (s, e) => await Shell.Current.GoToAsync("//QuestionPage");
             }
             catch (Exception)
             {
