@@ -208,9 +208,9 @@ public partial class EditProfilePage : ContentPage
             }
 
             // Extract the user id claim
-            var userIdClaim = jwtToken.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
+            var userId = jwtToken.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
 
-            if (string.IsNullOrEmpty(userIdClaim))
+            if (string.IsNullOrEmpty(userId))
             {
                 ProfileImage.Source = "default_profile.png";
                 return;
@@ -221,7 +221,7 @@ public partial class EditProfilePage : ContentPage
             {
                 try
                 {
-                    return await _imageCacheService.GetImageAsync(userIdClaim, forceRefresh);
+                    return await _imageCacheService.GetImageAsync(userId, forceRefresh);
                 }
                 catch (Exception ex)
                 {
@@ -341,10 +341,10 @@ public partial class EditProfilePage : ContentPage
                 // Clear the cache for this user's image to force a refresh
                 var tokenHandler = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler();
                 var jwtToken = tokenHandler.ReadToken(token) as System.IdentityModel.Tokens.Jwt.JwtSecurityToken;
-                var userIdClaim = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
-                if (!string.IsNullOrEmpty(userIdClaim))
+                var userId = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
+                if (!string.IsNullOrEmpty(userId))
                 {
-                    await _imageCacheService.ClearCacheAsync(userIdClaim);
+                    await _imageCacheService.ClearCacheAsync(userId);
                 }
 
                 return true;
@@ -452,11 +452,11 @@ public partial class EditProfilePage : ContentPage
                             // The user id is read from the token again here because
                             // UploadProfileImage keeps its own copy; the cache is cleared a second
                             // time after upload.
-                            var userIdClaim = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
-                            if (!string.IsNullOrEmpty(userIdClaim))
+                            var userId = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
+                            if (!string.IsNullOrEmpty(userId))
                             {
                                 //force cach clear 
-                                await _imageCacheService.ClearCacheAsync(userIdClaim);
+                                await _imageCacheService.ClearCacheAsync(userId);
                             }
 
 

@@ -159,9 +159,9 @@ public partial class ProfilePage : ContentPage
             // ReadToken only parses the token and does not check its signature or expiry. The cast
             // yields null for a token that is not a JWT, which leads to the default image, while a
             // malformed string throws and is caught below.
-            var jsonToken = handler.ReadToken(token) as JwtSecurityToken;
+            var jwtToken = handler.ReadToken(token) as JwtSecurityToken;
             // The user_id claim is the key the image cache is looked up by.
-            var userId = jsonToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
+            var userId = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
 
             // A missing claim shows the default picture rather than an error.
             if (string.IsNullOrEmpty(userId))
@@ -263,8 +263,8 @@ public partial class ProfilePage : ContentPage
             {
                 var token = _authService.GetToken();
                 var handler = new JwtSecurityTokenHandler();
-                var jsonToken = handler.ReadToken(token) as JwtSecurityToken;
-                var userId = jsonToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
+                var jwtToken = handler.ReadToken(token) as JwtSecurityToken;
+                var userId = jwtToken?.Claims.FirstOrDefault(claim => claim.Type == "user_id")?.Value;
 
                 // A token without a user_id claim is treated like being signed out.
                 if (string.IsNullOrEmpty(userId))

@@ -118,8 +118,8 @@ public partial class VisitsPage : ContentPage
             if (string.IsNullOrEmpty(token)) return 0;
 
             var handler = new JwtSecurityTokenHandler();
-            var jsonToken = handler.ReadJwtToken(token);
-            var userIdClaim = jsonToken.Claims.FirstOrDefault(c => c.Type == "user_id");
+            var jwtToken = handler.ReadJwtToken(token);
+            var userIdClaim = jwtToken.Claims.FirstOrDefault(c => c.Type == "user_id");
             
             if (userIdClaim != null && int.TryParse(userIdClaim.Value, out int userId))
             {
