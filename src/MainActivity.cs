@@ -156,7 +156,6 @@ public class MainActivity : MauiAppCompatActivity
     {
         try
         {
-            var id = tag.GetId();
             string[] techList = tag.GetTechList();
 
             // Ultralight is checked first because such tags also list NfcA in their tech list.
@@ -221,8 +220,6 @@ public class MainActivity : MauiAppCompatActivity
                     var tag = intent.GetParcelableExtra(NfcAdapter.ExtraTag) as Tag;
                     if (tag != null)
                     {
-                        var id = tag.GetId();
-
                         // NfcA.Get returns null when the tag does not support NfcA, so the connect
                         // is skipped for other tag types.
                         var tech = NfcA.Get(tag);

@@ -476,7 +476,6 @@ namespace minotec.Services
                 var endpoint = $"{ApiBaseUrl}user-profile";
                 
                 var response = await _httpClient.GetAsync(endpoint);
-                var content = await response.Content.ReadAsStringAsync();
 
                 var isValid = response.IsSuccessStatusCode;
                 

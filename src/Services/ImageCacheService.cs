@@ -83,7 +83,6 @@ public class ImageCacheService : IImageCacheService
 
             if (!response.IsSuccessStatusCode)
             {
-                var errorContent = await response.Content.ReadAsStringAsync();
                 return null;
             }
 

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Net.Http.Json;
-using System.Text.Json;
 using minotec.Models;
 
 namespace minotec.Services;
@@ -61,15 +60,11 @@ public class TapService : ITapSimulatorService
             tapType = tapType
         };
 
-        var payloadJson = JsonSerializer.Serialize(payload);
-
         // Send the POST request
         var response = await _httpClient.PostAsJsonAsync($"{ApiBaseUrl}/taps", payload);
-        var responseContent = await response.Content.ReadAsStringAsync();
 
         response.EnsureSuccessStatusCode();
 
-        // Works after the ReadAsStringAsync above only because the content is buffered.
         var tapResponse = await response.Content.ReadFromJsonAsync<TapResponse>();
         if (tapResponse == null)
         {
@@ -122,7 +117,6 @@ public class TapService : ITapSimulatorService
             }
 
             var response = await _httpClient.GetAsync($"{ApiBaseUrl}/taps/{tagId}");
-            var json = await response.Content.ReadAsStringAsync();
             response.EnsureSuccessStatusCode();
 
             var result = await response.Content.ReadFromJsonAsync<TapsResponse>();

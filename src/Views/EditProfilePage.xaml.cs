@@ -329,9 +329,6 @@ public partial class EditProfilePage : ContentPage
 
             var response = await _httpClient.PostAsync($"{ApiBaseUrl}profile-image", multipartContent);
 
-            var responseContent = await response.Content.ReadAsStringAsync();
-
-
             if (response.IsSuccessStatusCode)
             {
 

@@ -189,10 +189,6 @@ public partial class SignInPage : ContentPage
                     // _authService.IsAuthenticated right after this returns.
                     _authService.SetToken(serverResponse.Token);
 
-                    // Verify token was saved
-                    string? savedToken = Preferences.Get("UserToken", string.Empty);
-                    string? savedExpiration = Preferences.Get("TokenExpiration", string.Empty);
-
                     return new SignInResponse
                     {
                         IsSuccessful = true,
