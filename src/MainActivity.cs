@@ -233,12 +233,6 @@ public class MainActivity : MauiAppCompatActivity
                         ServiceLocator.GetService<INFCService>()?.HandleNewIntent(intent);
                     }
                 }
-                else if (intent.Extras != null)
-                {
-                    foreach (var key in intent.Extras.KeySet())
-                    {
-                    }
-                }
             }
         }
         catch (Exception ex)

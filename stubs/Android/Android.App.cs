@@ -104,7 +104,5 @@ namespace Android.OS
     public class Bundle
     {
         internal readonly Dictionary<string, object?> Values = new();
-
-        public ICollection<string> KeySet() => Values.Keys;
     }
 }
