@@ -12,8 +12,7 @@ namespace minotec.Tools
             // current culture, not the culture argument.
             if (value == null) return null;
             
-            string text = value.ToString();
-            return text.ToUpper();
+            return value.ToString().ToUpper();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -155,8 +155,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
         try
         {
             // Get the API key from the string resource
-            string apiKey = Android.App.Application.Context.Resources?.GetString(Resource.String.google_maps_api_key) ?? "";
-            return apiKey;
+            return Android.App.Application.Context.Resources?.GetString(Resource.String.google_maps_api_key) ?? "";
         }
         catch (Exception ex)
         {
@@ -454,8 +453,7 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
         if (response.IsSuccessStatusCode)
         {
             string responseBody = await response.Content.ReadAsStringAsync();
-            var suggestions = JsonSerializer.Deserialize<List<string>>(responseBody);
-            return suggestions;
+            return JsonSerializer.Deserialize<List<string>>(responseBody);
         }
 
         return new List<string>();
@@ -475,10 +473,9 @@ public partial class SearchPage : ContentPage, INotifyPropertyChanged
             if (response.IsSuccessStatusCode)
             {
                 string responseBody = await response.Content.ReadAsStringAsync();
-                var suggestions = JsonSerializer.Deserialize<List<AutoCompleteEntry.SuggestionItem>>(
+                return JsonSerializer.Deserialize<List<AutoCompleteEntry.SuggestionItem>>(
                     responseBody,
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
-                return suggestions;
             }
         }
         catch (Exception)
@@ -499,9 +496,8 @@ public event PropertyChangedEventHandler PropertyChanged;
     {
         try
         {
-            var parameter = e.Parameter;
             // A null or non-string parameter ends the handler without navigating.
-            var providerId = parameter as string;
+            var providerId = e.Parameter as string;
 
             if (providerId != null)
             {
