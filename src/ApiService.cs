@@ -20,7 +20,6 @@ public class ApiService : IApiService
         _httpClient = httpClientFactory.CreateClient("API");
     }
 
-    // Add test connection method
     public async Task<bool> ValidateApiConnection()
     {
         // Any network or transport exception counts as a failed connection rather than

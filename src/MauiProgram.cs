@@ -48,7 +48,6 @@ public static class MauiProgram
         // Register IHttpClientFactory
         builder.Services.AddSingleton<IHttpClientFactory, HttpClientFactory>();
 
-        // Update the ApiService registration
         builder.Services.AddSingleton<IApiService, ApiService>();
 
         builder.Services.AddSingleton<AppShell>();

@@ -148,7 +148,6 @@ namespace minotec.Models
             }
         }
 
-        // ✅ Implement INotifyPropertyChanged
         public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// CallerMemberName fills in the calling property's name when none is passed.

@@ -118,8 +118,6 @@ public partial class EditProfilePage : ContentPage
         }
     }
 
-    // Add class for response deserialization
-
     private class UserProfileData
     {
         public string first_name { get; set; }

@@ -79,10 +79,8 @@ public partial class ProfilePage : ContentPage
         }
     }
 
-    // Add a public property to expose the current image source
     public ImageSource CurrentProfileImage { get; set; }
 
-    // Add this flag to track first load
     private bool _isFirstLoad = true;
 
     public ProfilePage(IImageCacheService imageCacheService)

@@ -522,7 +522,6 @@ public event PropertyChangedEventHandler PropertyChanged;
         catch (Exception ex)
         {
             Debug.WriteLine($"Navigation error: {ex.Message}");
-            // Add user feedback
             await DisplayAlert("Error", "An error occurred while opening the provider profile. Please try again.", "OK");
         }
     }
