@@ -36,8 +36,7 @@ public partial class AppShell : Shell
             Navigating += OnShellNavigating;
 
             // Starts at the initial route, which defaults to the absolute HomePage route.
-            Shell
-                .Current.GoToAsync(initialRoute);
+            Shell.Current.GoToAsync(initialRoute);
         }
         catch (Exception ex)
         {
